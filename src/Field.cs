@@ -64,7 +64,7 @@ public class Field : MonoBehaviour {
 
 	void Update () {
         m_appearTimer.step();
-        if(m_appearTimer.isRunning())
+        if(m_appearTimer.isRunning() || m_appearTimer.isEndedOnce())
         {
             // Fades plot alpha from 0 to 1 over the appear timer's 0.25 seconds.
             m_material.SetColor("_Color", new Color(0, 0, 0, Mathf.Lerp(0.0f, 1.0f, m_appearTimer.getPercentage())));
