@@ -46,6 +46,15 @@ static class Game
         return enabled()[0];
     }
 
+    // An open plot planted with this crop, after its longest growth.
+    public static Field ripePlot(CropType crop)
+    {
+        Field field = openPlot();
+        plant(field, crop);
+        run(10.1f);
+        return field;
+    }
+
     public static Player player => Main.get().m_player;
 
     public static void goTo(Vector3 position) => player.transform.position = position;

@@ -134,9 +134,7 @@ public class JobTests
     public void harvestingCarriesTheCrop()
     {
         farm(6);
-        Field field = openPlot();
-        plant(field, CropType.Strawberry);
-        run(10.1f);
+        Field field = ripePlot(CropType.Strawberry);
         goTo(field.transform.position + new Vector3(0, 0, -2));
         run(0.3f);
         Assert.Equal(1, Main.get().m_harvestButton.m_image.color.a);
@@ -155,9 +153,7 @@ public class JobTests
     public void deliveringSendsTheCropHome()
     {
         farm(7);
-        Field field = openPlot();
-        plant(field, CropType.Turnip);
-        run(10.1f);
+        Field field = ripePlot(CropType.Turnip);
         harvest(field);
         goTo(new Vector3(3, 0, 3));
         run(0.3f);
