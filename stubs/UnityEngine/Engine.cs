@@ -57,14 +57,11 @@ namespace UnityEngine
             }
             foreach (var routine in routines)
             {
-                ms_routines.Remove(routine);
-                if (routine.owner.gameObject.activeInHierarchy)
+                bool alive = routine.owner.gameObject.activeInHierarchy;
+                if (!alive || Time.ms_time >= routine.resumeAt)
                 {
-                    if (Time.ms_time < routine.resumeAt)
-                    {
-                        ms_routines.Add(routine);
-                    }
-                    else
+                    ms_routines.Remove(routine);
+                    if (alive)
                     {
                         startCoroutine(routine.owner, routine.routine);
                     }
