@@ -225,10 +225,9 @@ public class Main : MonoBehaviour {
                     {
                         if(m_sentToFamily < m_childCount)
                         {
-                            // Negative shortfall, e.g. 1 sent for 3 children gives -2 and leaves 1
-                            // child.
-                            childrenNeed = m_sentToFamily - m_childCount;
-                            m_childCount += childrenNeed;
+                            // Shortfall, e.g. 1 sent for 3 children gives 2 and leaves 1 child.
+                            childrenNeed = m_childCount - m_sentToFamily;
+                            m_childCount -= childrenNeed;
                         }
                            
                         if (m_childCount > 1)

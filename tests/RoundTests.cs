@@ -28,6 +28,17 @@ public class RoundTests
         farm(23);
         pressSpace();
         Assert.Contains("She appeared to have starved to death.", playRound("1", "1", "1", "1", "1"));
+
+        foreach ((string[] sends, string letter) in new[] { (new[] { "1", "3", "3" }, " starved to death. Please send 1 vegetables"), (new[] { "1" }, "Louise and your childs.") })
+        {
+            farm(26);
+            pressSpace();
+            playRound("1", "1", "1", "3", "3");
+            pressSpace();
+            playRound("1", "1", "1", "1", "3", "3", "3");
+            pressSpace();
+            Assert.Contains(letter, playRound(sends));
+        }
     }
 
     [Fact]
