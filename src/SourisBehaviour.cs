@@ -112,9 +112,9 @@ public class SourisBehaviour : MonoBehaviour
 		}
 
 		if(m_pauseTimer.isEndedOnce()) {
-			Vec2i enabled = m_mapData.getClosestHarvestableField(transform.position);
-			if(enabled.x != -1 && enabled.y != -1) {
-				setNewTarget(enabled.x, enabled.y);
+			Vec2i harvestable = m_mapData.getClosestHarvestableField(transform.position);
+			if(harvestable.x != -1 && harvestable.y != -1) {
+				setNewTarget(harvestable.x, harvestable.y);
 				// Overrides the distance-based pause that setNewTarget just set, so harvest visits
 				// follow each other quickly.
 				m_pauseDuration = 0.25f;
