@@ -142,17 +142,17 @@ public class SourisBehaviour : MonoBehaviour
 	public void findNewTarget()
 	{
 		if(m_mapData.hasFreeField()) {
-			int r = Random.Range(0, 5);
-			int s = Random.Range(0, 5);
+			int r = Random.Range(0, m_mapData.m_fieldCountX);
+			int s = Random.Range(0, m_mapData.m_fieldCountY);
 		
-			// Retries until a cell in 0..4 is neither enabled nor the house; the hasFreeField
+			// Retries until a cell of the grid is neither enabled nor the house; the hasFreeField
 			// check above guards this loop.
 			for(;
 				m_mapData.isFieldEnabled(r, s) ||
 			  	(r == m_mapData.m_houseX && 
 			   	 s == m_mapData.m_houseY);
-				r = Random.Range(0, 5),
-				s = Random.Range(0, 5));
+				r = Random.Range(0, m_mapData.m_fieldCountX),
+				s = Random.Range(0, m_mapData.m_fieldCountY));
 			
 			setNewTarget(r, s);
 		} else {
