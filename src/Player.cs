@@ -58,7 +58,7 @@ public class Player : MonoBehaviour
 			m_animator.SetBool("moving", true);
 
 			if(!m_audio.isPlaying) {
-				m_audio.pitch = UnityEngine.Random.Range(0.8f, 1.2f);
+				m_audio.pitch = Random.Range(0.8f, 1.2f);
 				m_audio.Play();
 			}
 		} else {

@@ -101,7 +101,7 @@ public class SourisBehaviour : MonoBehaviour
 				// Row-major index: y * m_fieldCountX + x.
 				m_mapData.m_enabledFields[m_targetY*m_mapData.m_fieldCountX + m_targetX] = true;
 				// Int Range excludes its max, so the crop is never none or count.
-				field.m_wanted = (CropType)(UnityEngine.Random.Range(1, (int)CropType.count));
+				field.m_wanted = (CropType)Random.Range(1, (int)CropType.count);
 				field.appear();
 				Main.get().showWanted(field);
 				m_lastWanted.x = m_targetX;
