@@ -19,9 +19,7 @@ public class LoadLevel : MonoBehaviour
     {
         newColor = 0;
         fader1.GetComponent<SpriteRenderer>().color = new Color(0, 0, 0, newColor);
-        fader1.GetComponent<SpriteRenderer>();
         fader2.GetComponent<SpriteRenderer>().color = new Color(0, 0, 0, newColor);
-        fader2.GetComponent<SpriteRenderer>();
     }
 
     void Update()
