@@ -119,8 +119,7 @@ public class MapData : MonoBehaviour {
 
     public Vector3 getFieldPosition(int x, int y)
     {
-        Vector3 position = new Vector3(m_bottomLeft.x + x * m_fieldSize.x, 0, m_bottomLeft.y + y * m_fieldSize.y);
-        return position;
+        return new Vector3(m_bottomLeft.x + x * m_fieldSize.x, 0, m_bottomLeft.y + y * m_fieldSize.y);
     }
 
     /// <summary>
@@ -156,14 +155,12 @@ public class MapData : MonoBehaviour {
     public bool isFieldEnabled(int x, int y)
     {
         // No bounds check; callers must validate with doesFieldExists first.
-        bool isEnabled = m_enabledFields[y * m_fieldCountX + x];
-        return isEnabled;
+        return m_enabledFields[y * m_fieldCountX + x];
     }
 
     public Field getField(int x, int y)
     {
-        Field field = m_fields[y*m_fieldCountX + x];
-        return field;
+        return m_fields[y*m_fieldCountX + x];
     }
 
     public int countEnabledFields()

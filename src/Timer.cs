@@ -27,14 +27,12 @@ public class Timer
 
     public bool isRunning()
     {
-        bool result = m_started && m_age < m_duration;
-        return result;
+        return m_started && m_age < m_duration;
     }
 
     public bool isEnded()
     {
-        bool result = m_started && m_age >= m_duration;
-        return result;
+        return m_started && m_age >= m_duration;
     }
 
     /// <summary>
@@ -57,7 +55,6 @@ public class Timer
     public float getPercentage()
     {
         // Clamped so overshoot on the final frame reads as 1.
-        float result = Mathf.Clamp01(m_age/m_duration);
-        return result;
+        return Mathf.Clamp01(m_age/m_duration);
     }
 }
